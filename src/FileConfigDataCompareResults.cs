@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
 using System.Linq;
 using System.Text;
 
@@ -18,6 +19,7 @@ namespace Elvovia.Setup.ClassLibraries.FileConfigParser
   public class FileConfigDataCompareResults
   {
     public event NotifyConfigLogEventHandler NotifyLogEvent;
+    public event FileConfigParserNotifyGuiEventHandler NotifyGuiEvent;
 
     #region I_VAR
 
@@ -107,9 +109,76 @@ namespace Elvovia.Setup.ClassLibraries.FileConfigParser
       }
     }
 
+    /// <summary>
+    /// FireNotifyGui
+    /// </summary>
+    /// <param name="strMsg"></param>
+    /// <param name="status"></param>
+    public void FireNotifyGui(string strMsg, FileConfigParserNotifyGuiEventArgs.enumActionStatus status)
+    {
+      if (NotifyGuiEvent != null)
+      {
+        FileConfigParserNotifyGuiEventArgs a = new FileConfigParserNotifyGuiEventArgs(strMsg, status);
+        this.NotifyGuiEvent(this, a);
+      }
+    }
+
     #endregion // I_NOTIFY_GUI
 
     #region I_CONFIG_TOOLS
+
+    /// <summary>
+    /// CompareTargetDirDataWithBackupDirData
+    /// </summary>
+    /// <returns></returns>
+    public bool CompareTargetDirDataWithBackupDirData(string strTargetDir, string strBackupDir)
+    {
+      strTargetDirectory = strTargetDir;
+      strBackupDirectory = strBackupDir;
+
+      Log("Compare Target and Backup directory");
+
+      try
+      {
+        ReadConfigDir(strTargetDir, ListFileTargetDirectory, ListFileTargetBadConfigFormat);
+        ReadConfigDir(strBackupDir, ListFileBackupDirectory, ListFileBackupBadConfigFormat);
+      }
+      catch (Exception ex)
+      {
+        Log(string.Format("###ERROR: reading config directory - Error Details: {0}", ex.Message));
+        FireNotifyGui(ex.Message, FileConfigParserNotifyGuiEventArgs.enumActionStatus.Error);
+        return false;
+      }
+
+      foreach (ConfigData cdTarget in ListFileTargetDirectory)
+      {
+        cdTarget.CompareWithBackup(ListFileBackupDirectory.Find(cd => cd.strFileConfigName == cdTarget.strFileConfigName));
+      }
+      ListFileOnlyInBackupDirectory = ListFileBackupDirectory.FindAll(cdBackup => !ListFileTargetDirectory.Exists(cd => cd.strFileConfigName == cdBackup.strFileConfigName));
+
+      FireNotifyGui("Compare of Target and Backup directory done", FileConfigParserNotifyGuiEventArgs.enumActionStatus.Info);
+      return true;
+    }
+
+    /// <summary>
+    /// Parses every file of strDir by name order into ListConfig, or its full path into ListBadConfig
+    /// </summary>
+    private void ReadConfigDir(string strDir, List<ConfigData> ListConfig, List<string> ListBadConfig)
+    {
+      foreach (string strFile in Directory.GetFiles(strDir).OrderBy(f => f, StringComparer.Ordinal))
+      {
+        try
+        {
+          ListConfig.Add(new ConfigData(strFile));
+        }
+        catch (ConfigParsingException ex)
+        {
+          ListBadConfig.Add(Path.GetFullPath(strFile));
+          Log(string.Format("Config file has a bad format - Path: {0} - Error Details: {1}", Path.GetFullPath(strFile), ex.Message));
+          FireNotifyGui(ex.Message, FileConfigParserNotifyGuiEventArgs.enumActionStatus.Warning);
+        }
+      }
+    }
 
     /// <summary>
     /// CopyBackupDirDataToTargetDirData
