@@ -173,8 +173,9 @@ namespace Elvovia.Setup.ClassLibraries.FileConfigParser
         }
         catch (ConfigParsingException ex)
         {
-          ListBadConfig.Add(Path.GetFullPath(strFile));
-          Log(string.Format("Config file has a bad format - Path: {0} - Error Details: {1}", Path.GetFullPath(strFile), ex.Message));
+          string strFullPath = Path.GetFullPath(strFile);
+          ListBadConfig.Add(strFullPath);
+          Log(string.Format("Config file has a bad format - Path: {0} - Error Details: {1}", strFullPath, ex.Message));
           FireNotifyGui(ex.Message, FileConfigParserNotifyGuiEventArgs.enumActionStatus.Warning);
         }
       }
